@@ -1,0 +1,7 @@
+using SeldeLia.DevKit.Contracts.Dtos;
+
+namespace SeldeLia.DevKit.Blogging.Dtos.Categories;
+
+public class SearchCategoriesDto: SearchInputDto
+{
+}
