@@ -1,4 +1,4 @@
-using SeldeLia.DevKit.Application.Exceptions;
+using ApplicationException = SeldeLia.DevKit.Application.Exceptions.ApplicationException;
 using SeldeLia.DevKit.Blogging.Resources;
 
 namespace SeldeLia.DevKit.Blogging.Exceptions;

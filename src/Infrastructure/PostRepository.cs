@@ -23,7 +23,7 @@ internal class PostRepository(BloggingDbContext dbContext) : MongoDbBaseAggregat
         int recordsPerPage, SortOrder sortOrder, DateTime? fromDateTime, DateTime? toDateTime)
     {
         var filter = GetFilter(status, term, categoryId, fromDateTime, toDateTime);
-        var sort = sortOrder==SortOrder.Desc ? Builders<Post>.Sort.Descending(u => u.CreationTime.DateTime): Builders<Post>.Sort.Ascending(u => u.CreationTime.DateTime);
+        var sort = sortOrder==SortOrder.Descending ? Builders<Post>.Sort.Descending(u => u.CreationTime.DateTime): Builders<Post>.Sort.Ascending(u => u.CreationTime.DateTime);
         
         // Pages are 1-based: page 3 with 10 per page skips 20 posts and returns posts 21 to 30.
         return await _posts.Find(filter).Sort(sort).Skip(recordsPerPage * (pageNumber - 1)).Limit(recordsPerPage).ToListAsync();

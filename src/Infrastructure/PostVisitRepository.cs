@@ -107,7 +107,7 @@ internal class PostVisitRepository : MongoDbBaseAggregateRepository<PostVisit>, 
     /// Ranks posts by total visits, highest first, and returns at most limit entries; posts with no
     /// visits never appear.
     /// </summary>
-    public async Task<List<(string PostId, long ViewsCount)>> GetMostViewedPostsAsync(int limit = 10)
+    public async Task<List<(string postId, long visits)>> GetMostViewedPostsAsync(int limit = 10)
     {
         var mostViewed = await _postVisits.Aggregate()
             .Group(

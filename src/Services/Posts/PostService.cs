@@ -4,7 +4,6 @@ using SeldeLia.DevKit.Blogging.UseCases.Posts.CreatePost;
 using SeldeLia.DevKit.Blogging.UseCases.Posts.GetPostById;
 using SeldeLia.DevKit.Blogging.UseCases.Posts.GetPostByUrlSlug;
 using SeldeLia.DevKit.Blogging.UseCases.Posts.GetSitemap;
-using SeldeLia.DevKit.Blogging.UseCases.Posts.HitPostById;
 using SeldeLia.DevKit.Blogging.UseCases.Posts.RemovePost;
 using SeldeLia.DevKit.Blogging.UseCases.Posts.SearchPosts;
 using SeldeLia.DevKit.Blogging.UseCases.Posts.UpdatePost;

@@ -39,7 +39,7 @@ internal class GetOverviewAnalyticsUseCase : BaseQueryHandler, IRequestHandler<G
         // All three counts are started before any of them is awaited, so the repository calls run
         // concurrently.
         var totalViewsTask = _postVisitRepository.GetTotalVisitsAsync();
-        var totalPostsTask = _postRepository.CountAsync(status: PostStatus.Published);
+        var totalPostsTask = _postRepository.CountAsync(status: PostStatus.Published, term: null, categoryId: null, fromDateTime: null, toDateTime: null);
         var uniqueViewersTask = _postVisitRepository.GetUniqueVisitorsAsync();
 
         // WhenAll surfaces a failure from any of the counts here. The awaits below then only read

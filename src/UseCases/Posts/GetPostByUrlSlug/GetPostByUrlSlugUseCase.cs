@@ -66,7 +66,7 @@ internal class GetPostByUrlSlugUseCase : BaseQueryHandler, IRequestHandler<GetPo
     private async Task TrackVisit(string postId, string ipAddress)
     {
         // Check if there was already a visit from this IP in the last 2 hours
-        var hasRecentVisit = await _postVisitRepository.HasRecentVisitAsync(postId, ipAddress, hoursWindow: 2);
+        var hasRecentVisit = await _postVisitRepository.HasRecentVisitAsync(postId, ipAddress, cooldownMinutes: 120);
         
         if (!hasRecentVisit)
         {
