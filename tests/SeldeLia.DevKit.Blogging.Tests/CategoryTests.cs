@@ -42,7 +42,8 @@ public class CategoryTests : BloggingModule
         Assert.True((await Categories.UpdateCategory(id, new UpdateCategoryDto { Title = "World News" })).IsSuccess);
         Assert.True((await Categories.UpdateCategory(id, new UpdateCategoryDto { Title = "World News" })).IsSuccess);
 
-        Assert.Equal(("World News", "world-news"), ((await Categories.GetCategoryById(id)).Value!.Title, (await Categories.GetCategoryById(id)).Value!.UrlSlug));
+        var renamed = (await Categories.GetCategoryById(id)).Value!;
+        Assert.Equal(("World News", "world-news"), (renamed.Title, renamed.UrlSlug));
         Assert.Equal("Category title already exists!", await Refusal("Tech", id));
         Assert.Equal("Category URL slug already exists!", await Refusal("TECH", id));
         Assert.Equal("Category not found", await Refusal("Other", "000000000000000000000000"));
