@@ -30,6 +30,7 @@ public class CategoryTests : BloggingModule
         var id = await CreateCategory("  Crème   brûlée__au--Café ");
 
         Assert.Equal("creme-brulee-au-cafe", (await Categories.GetCategoryById(id)).Value!.UrlSlug);
+        Assert.Equal("博客-新闻", (await Categories.GetCategoryById(await CreateCategory("博客 新闻"))).Value!.UrlSlug);
         Assert.Equal("Value cannot be empty.", await Refusal("?! -- !?"));
     }
 

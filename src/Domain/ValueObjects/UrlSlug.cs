@@ -97,13 +97,13 @@ public sealed record UrlSlug : BaseValueObject
             {
                 case System.Globalization.UnicodeCategory.LowercaseLetter:
                 case System.Globalization.UnicodeCategory.UppercaseLetter:
+                case System.Globalization.UnicodeCategory.TitlecaseLetter:
+                case System.Globalization.UnicodeCategory.ModifierLetter:
+                case System.Globalization.UnicodeCategory.OtherLetter:
                 case System.Globalization.UnicodeCategory.DecimalDigitNumber:
                     sb.Append(char.ToLowerInvariant(c));
                     break;
                 
-                // Letters outside the lowercase and uppercase categories, such as titlecase or
-                // other letters, land here and are dropped even though the format check would
-                // accept them.
                 default:
                     if (char.IsWhiteSpace(c) || c == '-' || c == '_')
                     {
