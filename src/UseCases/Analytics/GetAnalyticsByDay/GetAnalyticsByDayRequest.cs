@@ -44,7 +44,7 @@ internal class GetAnalyticsByDayUseCase : BaseQueryHandler, IRequestHandler<GetA
     public async Task<IEnumerable<GetAnalyticsByDayDto>> Handle(GetAnalyticsByDayRequest request, CancellationToken cancellationToken)
     {
         // Get all dates in the range
-        var allDates = Enumerable.Range(0, (request.ToDateTime - request.FromDateTime).Days + 1)
+        var allDates = Enumerable.Range(0, (request.ToDateTime.Date - request.FromDateTime.Date).Days + 1)
             .Select(offset => request.FromDateTime.AddDays(offset).Date)
             .ToList();
 
