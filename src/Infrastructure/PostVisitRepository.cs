@@ -46,10 +46,10 @@ internal class PostVisitRepository : MongoDbBaseAggregateRepository<PostVisit>, 
     /// </summary>
     public async Task<long> GetUniqueVisitorsAsync(string postId)
     {
-        var field = Builders<PostVisit>.Filter.Eq(x => x.PostId, postId);
+        var filter = Builders<PostVisit>.Filter.Eq(x => x.PostId, postId);
         // The distinct values are loaded into memory before counting, so the cost grows with the
         // number of distinct addresses.
-        var uniqueVisitors = await _postVisits.Distinct(x=>x.IpAddress, field).ToListAsync();
+        var uniqueVisitors = await _postVisits.Distinct(x=>x.IpAddress, filter).ToListAsync();
         return uniqueVisitors.Count;
     }
 
@@ -64,8 +64,8 @@ internal class PostVisitRepository : MongoDbBaseAggregateRepository<PostVisit>, 
     /// </summary>
     public async Task<long> GetUniqueVisitorsAsync()
     {
-        var field = Builders<PostVisit>.Filter.Empty;
-        var uniqueVisitors = await _postVisits.Distinct(x=>x.IpAddress, field).ToListAsync();
+        var filter = Builders<PostVisit>.Filter.Empty;
+        var uniqueVisitors = await _postVisits.Distinct(x=>x.IpAddress, filter).ToListAsync();
         return uniqueVisitors.Count;
     }
 

@@ -152,9 +152,9 @@ public sealed record UrlSlug : BaseValueObject
     {
         // Odd multiplier combining the base hash with the Value hash, so slugs with equal values
         // hash the same.
-        const int waitingMultiplyOddNumber = -1521134295;
+        const int hashMultiplier = -1521134295;
 
-        return base.GetHashCode() * waitingMultiplyOddNumber + EqualityComparer<string>.Default.GetHashCode(Value);
+        return base.GetHashCode() * hashMultiplier + EqualityComparer<string>.Default.GetHashCode(Value);
     }
 
     public bool Equals(UrlSlug? other)
