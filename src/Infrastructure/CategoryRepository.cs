@@ -48,14 +48,14 @@ namespace SeldeLia.DevKit.Blogging.Infrastructure
 
         public bool UrlSlugExists(UrlSlug urlSlug, string excludeId)
         {
-            FilterDefinitionBuilder<Category>? builder = Builders<Category>.Filter;
-            List<FilterDefinition<Category>>? filters = new()
+            var builder = Builders<Category>.Filter;
+            var filters = new List<FilterDefinition<Category>>
             {
                 builder.Eq("UrlSlug.Value", urlSlug.Value)
             };
             if (!string.IsNullOrWhiteSpace(excludeId))
                 filters.Add(builder.Ne(x => x.Id, excludeId));
-            FilterDefinition<Category>? filter = builder.And(filters);
+            var filter = builder.And(filters);
             return _categories.CountDocuments(filter) > 0;
         }
 

@@ -102,10 +102,7 @@ public sealed class Post : AggregateRoot
             return string.Empty;
        
         // Extract the URL of the first image
-        var url = match.Groups[1].Value.Trim();
-
-        
-        return url;
+        return match.Groups[1].Value.Trim();
     }
     
     protected override void CheckInvariants()

@@ -19,7 +19,7 @@ internal static class PostExceptions
             new List<MessagePlaceholder>
             {
                 MessagePlaceholder.CreateResource(BloggingResource.Post_Category, typeof(BloggingResource))
-            }.AsEnumerable());
+            });
     
     internal static DomainException ContentCannotBeEmpty()
         => new(nameof(BloggingResource.Post_Content_Cannot_Be_Empty), typeof(BloggingResource));

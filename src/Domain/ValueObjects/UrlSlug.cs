@@ -136,7 +136,7 @@ public sealed record UrlSlug : BaseValueObject
         return sb.ToString();
     }
 
-    protected override bool PrintMembers(System.Text.StringBuilder builder)
+    protected override bool PrintMembers(StringBuilder builder)
     {
         if (base.PrintMembers(builder))
         {

@@ -52,12 +52,10 @@ internal class GetAnalyticsByDayUseCase : BaseQueryHandler, IRequestHandler<GetA
         var dailyVisits = await _postVisitRepository.GetDailyVisitsAsync(request.FromDateTime, request.ToDateTime);
 
         // Create DTOs for all dates, defaulting to 0 for missing dates
-        var result = allDates.Select(date => new GetAnalyticsByDayDto
+        return allDates.Select(date => new GetAnalyticsByDayDto
         {
             Date = date.ToShortDateString(request.FromDateTime, request.ToDateTime),
             ViewsCount = dailyVisits.TryGetValue(date, out var visits) ? visits : 0
         }).ToList();
-
-        return result;
     }
 }

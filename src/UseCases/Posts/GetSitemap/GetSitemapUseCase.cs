@@ -26,7 +26,7 @@ internal class GetSitemapUseCase : BaseQueryHandler, IRequestHandler<GetSitemapR
     {
         // Get all published posts for sitemap
         var posts = await _postRepository.SearchAsync(
-            status: Domain.Posts.PostStatus.Published,  // Only include published posts
+            status: PostStatus.Published,  // Only include published posts
             term: null,
             categoryId: null,
             pageNumber: 1,
